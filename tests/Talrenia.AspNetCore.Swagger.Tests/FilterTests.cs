@@ -1,6 +1,6 @@
 /*
- * Builds the document as a user's app does, with only the filter under test registered, and
- * checks that filter's effect on it.
+ * Builds the document as a user's app does, with only the filter under test registered (one test
+ * adds the filter the example runs before it), and checks that filter's effect on it.
  */
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
