@@ -9,6 +9,7 @@ using Microsoft.OpenApi;
 using Swashbuckle.AspNetCore.SwaggerGen;
 using System.ComponentModel;
 using System.Reflection;
+using System.Text.Json.Nodes;
 
 namespace Talrenia.AspNetCore.Swagger
 {
@@ -68,24 +69,24 @@ namespace Talrenia.AspNetCore.Swagger
 
             if (type == typeof(int))
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(0);
+                schema.Default = JsonValue.Create(0);
             }
             else if (type == typeof(long))
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(0L);
+                schema.Default = JsonValue.Create(0L);
             }
             else if (type == typeof(float))
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(0f);
+                schema.Default = JsonValue.Create(0f);
             }
             else if (type == typeof(double))
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(0d);
+                schema.Default = JsonValue.Create(0d);
             }
             else if (type == typeof(decimal))
             {
                 // Decimal zero is written as a double node rather than a decimal one.
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(0.0d);
+                schema.Default = JsonValue.Create(0.0d);
             }
         }
 
@@ -98,34 +99,34 @@ namespace Talrenia.AspNetCore.Swagger
         {
             if (value is int intValue)
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(intValue);
+                schema.Default = JsonValue.Create(intValue);
             }
             else if (value is long longValue)
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(longValue);
+                schema.Default = JsonValue.Create(longValue);
             }
             else if (value is float floatValue)
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(floatValue);
+                schema.Default = JsonValue.Create(floatValue);
             }
             else if (value is double doubleValue)
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(doubleValue);
+                schema.Default = JsonValue.Create(doubleValue);
             }
             else if (value is decimal decimalValue)
             {
                 // Converting to double means a value like 0.1m becomes the nearest double, and
                 // very large decimals lose precision.
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(((double)decimalValue));
+                schema.Default = JsonValue.Create((double)decimalValue);
             }
             else if (value is bool boolValue)
             {
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(boolValue);
+                schema.Default = JsonValue.Create(boolValue);
             }
             else if (value is string stringValue)
             {
                 // A string value is copied as-is even when the schema is numeric.
-                schema.Default = System.Text.Json.Nodes.JsonValue.Create(stringValue);
+                schema.Default = JsonValue.Create(stringValue);
             }
         }
     }
