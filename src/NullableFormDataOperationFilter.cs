@@ -43,8 +43,7 @@ namespace Talrenia.AspNetCore.Swagger
             // For each [FromForm] parameter, analyze its properties
             foreach (var parameter in fromFormParameters)
             {
-                var parameterType = parameter.ParameterType;
-                var properties = parameterType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
+                var properties = parameter.ParameterType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
                 foreach (var propInfo in properties)
                 {
